@@ -1,0 +1,9 @@
+namespace MiraDor.Model
+{
+    /// <summary>
+    /// Circuit board type.
+    /// </summary>
+    public class PCBTypes : DescriptionModel
+    {
+    }
+}
