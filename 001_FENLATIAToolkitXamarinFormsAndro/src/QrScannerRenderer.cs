@@ -18,6 +18,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using AcrPermission = Android.Content.PM.Permission;
 using S = System.Timers;
+using RelativeLayout = Android.Widget.RelativeLayout;
 
 [assembly: ExportRenderer(typeof(QrScanner), typeof(QrScannerRenderer))]
 

@@ -1,5 +1,5 @@
 using MiraDor.ViewModels;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using GalaSoft.MvvmLight.Ioc;
 
 namespace MiraDor

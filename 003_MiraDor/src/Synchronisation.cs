@@ -3,6 +3,7 @@ using MiraDor.Model;
 using MiraDor.Repository;
 using MiraDor.Services.Core;
 using Newtonsoft.Json;
+using Settings = MiraDor.Model.Settings;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -129,7 +129,7 @@ namespace MiraDor.Helpers
             }
 
             // Remove pages from the back until the page we want to pop to appear on the top
-            var pageIndex = _navigation.Navigation.NavigationStack.IndexOf(page);
+            var pageIndex = _navigation.Navigation.NavigationStack.ToList().IndexOf(page);
             // Removes every page between the target and the top, leaving the top page directly
             // above the target so that the pop lands on it. For example, with A,T,X,Y,Z and T at
             // index 1, Y and then X are removed.

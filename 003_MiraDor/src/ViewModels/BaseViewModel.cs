@@ -11,6 +11,7 @@ using MiraDor.Repository;
 using MiraDor.Service.Models;
 using MiraDor.Services;
 using Plugin.Toasts;
+using Settings = MiraDor.Helpers.Settings;
 using Xamarin.Forms;
 
 namespace MiraDor.ViewModels

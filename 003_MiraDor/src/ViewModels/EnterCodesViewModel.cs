@@ -9,7 +9,6 @@ using MiraDor.Interfaces;
 using MiraDor.Model;
 using MiraDor.Repository;
 using MiraDor.Service.Models;
-using MiraDor.Service.Response;
 using Xamarin.Forms;
 
 namespace MiraDor.ViewModels

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using System.Collections.Generic;
 using GalaSoft.MvvmLight.Command;
 using System.Linq;
-using MiraDor.Models.APIResponse;
 using Xamarin.Forms;
 using MiraDor.Interfaces;
 using MiraDor.Repository;

@@ -1,0 +1,9 @@
+namespace MiraDor.Interfaces
+{
+    /// <summary>
+    /// Marks the app's screen view models.
+    /// </summary>
+    public interface IViewModel
+    {
+    }
+}
