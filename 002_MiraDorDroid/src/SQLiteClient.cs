@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using SQLite;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MiraDor.Droid.SQLiteClient))]
 namespace MiraDor.Droid
 {
     public class SQLiteClient : Interfaces.ISQLite
