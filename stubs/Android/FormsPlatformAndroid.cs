@@ -105,14 +105,7 @@ namespace Xamarin.Forms
                     {
                         if (!assemblies.Any(a => a.GetName().Name == name.Name))
                         {
-                            try
-                            {
-                                assemblies.Add(context.LoadFromAssemblyName(name));
-                            }
-                            catch (System.IO.FileNotFoundException)
-                            {
-                                // Not in the app (e.g. .NET Framework assemblies MvvmLight names).
-                            }
+                            assemblies.Add(context.LoadFromAssemblyName(name));
                         }
                     }
                 }

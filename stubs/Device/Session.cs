@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
+using System.Text.Json;
 using Android.App;
 using Android.Gms.Vision;
 using Android.OS;
@@ -58,14 +59,15 @@ namespace MiraDor.Device
                 Environment.SetEnvironmentVariable(name, Path.GetFullPath(dataFolder));
             }
 
-            // Like Xamarin.Android, the app package's assemblies are loaded before the app starts.
+            // Like Xamarin.Android, which loads the app package's assemblies at start, the app's
+            // own assemblies (the projects in this program's deps file) are loaded first.
             var context = AssemblyLoadContext.GetLoadContext(typeof(Session).Assembly);
-            foreach (var file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+            var deps = JsonDocument.Parse(File.ReadAllText(((string)AppContext.GetData("APP_CONTEXT_DEPS_FILES")).Split(';')[0]));
+            foreach (var library in deps.RootElement.GetProperty("libraries").EnumerateObject())
             {
-                var name = AssemblyName.GetAssemblyName(file);
-                if (!Phone.IsShared(name))
+                if (library.Value.GetProperty("type").GetString() == "project")
                 {
-                    context.LoadFromAssemblyName(name);
+                    context.LoadFromAssemblyName(new AssemblyName(library.Name.Split('/')[0]));
                 }
             }
             var launcher = context.LoadFromAssemblyName(new AssemblyName("MiraDor.Droid")).GetTypes()
@@ -107,38 +109,38 @@ namespace MiraDor.Device
         private void Execute(string verb, string rest)
         {
             var args = rest.Split(new[] { ' ' }, 2);
-            var element = verb == "back" || verb == "scan" ? null : _screen.Find(verb == "tap" ? rest : args[0]);
-            if (element == null && verb != "back" && verb != "scan" && new[] { "tap", "type", "pick", "toggle" }.Contains(verb))
+            var value = args.Length > 1 ? args[1] : "";
+            var element = _screen.Find(verb == "tap" ? rest : args[0]);
+            if (verb == "back")
             {
-                Log.Print("NO SUCH ELEMENT: " + rest);
-                return;
+                _activity.OnBackPressed();
             }
-            switch (verb)
+            else if (verb == "scan")
             {
-                case "tap":
-                    _screen.Tap(element);
-                    break;
-                case "type" when element is Xamarin.Forms.InputView input:
-                    input.Text = args.Length > 1 ? args[1] : "";
-                    break;
-                case "pick" when element is Xamarin.Forms.Picker picker && args.Length > 1 && int.TryParse(args[1], out var index):
-                    picker.SelectedIndex = index;
-                    break;
-                case "toggle" when element is Xamarin.Forms.Switch toggle:
-                    toggle.IsToggled = !toggle.IsToggled;
-                    break;
-                case "back":
-                    _activity.OnBackPressed();
-                    break;
-                case "scan":
-                    if (!CameraSource.See(rest.Replace("\\r", "\r").Replace("\\n", "\n")))
-                    {
-                        Log.Print("NO CAMERA RUNNING");
-                    }
-                    break;
-                default:
-                    Log.Print(Usage);
-                    break;
+                if (!CameraSource.See(rest.Replace("\\r", "\r").Replace("\\n", "\n")))
+                {
+                    Log.Print("NO CAMERA RUNNING");
+                }
+            }
+            else if (verb == "tap" && element != null)
+            {
+                _screen.Tap(element);
+            }
+            else if (verb == "type" && element is Xamarin.Forms.InputView input)
+            {
+                input.Text = value;
+            }
+            else if (verb == "pick" && element is Xamarin.Forms.Picker picker && int.TryParse(value, out var index))
+            {
+                picker.SelectedIndex = index;
+            }
+            else if (verb == "toggle" && element is Xamarin.Forms.Switch toggle)
+            {
+                toggle.IsToggled = !toggle.IsToggled;
+            }
+            else
+            {
+                Log.Print(new[] { "tap", "type", "pick", "toggle" }.Contains(verb) ? "CANNOT " + verb + " " + rest : Usage);
             }
         }
 

@@ -31,6 +31,7 @@ namespace MiraDor.Tests
                     using (var phone = Phone.Start(dataFolder))
                     {
                         Assert.StartsWith("== SplashPage", phone.Screen);
+                        Assert.Contains("1. Label: Syncing for the first time.", phone.Screen);
                         Assert.Contains($"TOAST Error : One or more errors occurred. (Connection refused (127.0.0.1:{port}))", phone.StartOutput);
                         Assert.True(phone.StartOutput.IndexOf("TOAST") < phone.StartOutput.IndexOf("== SplashPage"));
 
