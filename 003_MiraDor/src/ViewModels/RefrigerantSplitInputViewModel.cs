@@ -430,9 +430,9 @@ namespace MiraDor.ViewModels
                     // when their code is absent.
                     HeaderText = contents.First(f => f.Code == "RefrigerantSplitInputPage-HeaderText").Description;
                     InputPipeLengthText = contents.First(f => f.Code == "RefrigerantSplitInputPage-InputPipeLengthText").Description;
+                    _singlePipeTotalLength = contents.First(f => f.Code == "RefrigerantSplitInputPage-SinglePipeTotalLength").Description;
                     MainPipeTotalLength = contents.First(f => f.Code == "RefrigerantSplitInputPage-MainPipeTotalLength").Description;
                     BranchPipeTotalLength = contents.First(f => f.Code == "RefrigerantSplitInputPage-BranchPipeTotalLength").Description;
-                    _singlePipeTotalLength = contents.First(f => f.Code == "RefrigerantSplitInputPage-SinglePipeTotalLength").Description;
                     MetersText = contents.First(f => f.Code == "RefrigerantSplitInputPage-MetersText").Description;
                     NextText = contents.First(f => f.Code == "RefrigerantSplitInputPage-NextText").Description;
                     pipeLengthFormat = contents.First(f => f.Code == "RefrigerantSplitInputPage-PipeLengthFormat").Description;

@@ -91,9 +91,9 @@ namespace MiraDor.Portable.Views
             }
 
             // First throws if any of the three codes is absent from the blocks.
-            OkButtonText = result.First(f => f.Code == "SendEmailPopup-OkButtonText").Description;
             _resultOkText = result.First(f => f.Code == "SendEmailPopup-ResultOkText").Description;
             _resultBadText = result.First(f => f.Code == "SendEmailPopup-ResultBadText").Description;
+            OkButtonText = result.First(f => f.Code == "SendEmailPopup-OkButtonText").Description;
         }
 
         private async void OnBtnOkClick(object sender, EventArgs e)
