@@ -439,6 +439,26 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
+    public static class Platform
+    {
+        /// <summary>
+        /// The renderer exported for the element's type (null when none is), created with the
+        /// context when it takes one, with the element set: what the screen does for each element.
+        /// </summary>
+        public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
+        {
+            var type = Registrar.Registered.GetHandlerType(element.GetType());
+            if (type == null || !typeof(IVisualElementRenderer).IsAssignableFrom(type))
+            {
+                return null;
+            }
+            var withContext = type.GetConstructor(new[] { typeof(Context) });
+            var renderer = (IVisualElementRenderer)(withContext != null ? withContext.Invoke(new object[] { context }) : Activator.CreateInstance(type));
+            renderer.SetElement(element);
+            return renderer;
+        }
+    }
+
     public class FormsApplicationActivity : Activity
     {
         private readonly List<Page> _shown = new List<Page>();
@@ -521,15 +541,11 @@ namespace Xamarin.Forms.Platform.Android
             }
             foreach (var element in elements.Where(e => !_renderers.ContainsKey(e)))
             {
-                var type = Registrar.Registered.GetHandlerType(element.GetType());
-                if (type == null || !typeof(IVisualElementRenderer).IsAssignableFrom(type))
+                var renderer = Platform.CreateRendererWithContext(element, this);
+                if (renderer != null)
                 {
-                    continue;
+                    _renderers[element] = renderer;
                 }
-                var withContext = type.GetConstructor(new[] { typeof(Context) });
-                var renderer = (IVisualElementRenderer)(withContext != null ? withContext.Invoke(new object[] { this }) : Activator.CreateInstance(type));
-                _renderers[element] = renderer;
-                renderer.SetElement(element);
             }
             foreach (var renderer in _renderers.Values.ToList())
             {

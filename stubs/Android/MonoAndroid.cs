@@ -156,6 +156,11 @@ namespace Android.Graphics
         public byte G { get; }
         public byte B { get; }
         public byte A { get; }
+
+        public int ToArgb()
+        {
+            return A << 24 | R << 16 | G << 8 | B;
+        }
     }
 
     public enum Format
@@ -393,8 +398,11 @@ namespace Android.Widget
         {
         }
 
+        public int CurrentHintTextColor { get; private set; }
+
         public void SetHintTextColor(Color color)
         {
+            CurrentHintTextColor = color.ToArgb();
         }
 
         public void SetTextSize(ComplexUnitType unit, float size)

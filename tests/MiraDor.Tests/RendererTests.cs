@@ -1,0 +1,72 @@
+using System.Reflection;
+using Android.Text.Util;
+using FENLATIA.Toolkit.XamarinForms;
+using MiraDor.Controls;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+namespace MiraDor.Tests
+{
+    /// <summary>
+    /// The exported renderers as the stand-in platform creates them for an element on screen, in
+    /// this test's own load context: the app's assemblies loaded, then Forms.Init registers them.
+    /// </summary>
+    public class RendererTests
+    {
+        private static readonly FormsApplicationActivity Activity = Init();
+
+        private static FormsApplicationActivity Init()
+        {
+            Assembly.Load("MiraDor.Droid");
+            Assembly.Load("FENLATIA.Toolkit.XamarinForms.Android");
+            var activity = new FormsApplicationActivity();
+            Forms.Init(activity, null);
+            return activity;
+        }
+
+        [Fact]
+        public void DataDetectorLabelMaskStartsAtAllThenAllAndNoneReplaceItAndTheOthersAddTheirFlag()
+        {
+            var label = new DataDetectorLabel { Text = "Call 0800 123 456" };
+            using (var renderer = Platform.CreateRendererWithContext(label, Activity))
+            {
+                var view = Assert.IsAssignableFrom<LabelRenderer>(renderer).Control;
+                Assert.Equal(MatchOptions.All, view.AutoLinkMask);
+                var steps = new[]
+                {
+                    (DataDetectorTypes.None, MatchOptions.None),
+                    (DataDetectorTypes.Address, MatchOptions.MapAddresses),
+                    (DataDetectorTypes.PhoneNumber, MatchOptions.MapAddresses | MatchOptions.PhoneNumbers),
+                    (DataDetectorTypes.Url, MatchOptions.MapAddresses | MatchOptions.PhoneNumbers | MatchOptions.WebUrls),
+                    (DataDetectorTypes.None, MatchOptions.None),
+                    (DataDetectorTypes.Email, MatchOptions.EmailAddresses),
+                    (DataDetectorTypes.All, MatchOptions.All),
+                };
+                foreach (var (type, mask) in steps)
+                {
+                    label.MatchType = type;
+                    Assert.Equal(mask, view.AutoLinkMask);
+                }
+            }
+        }
+
+        [Fact]
+        public void PickerHintTakesPlaceholderColorOnceItHasATitle()
+        {
+            var picker = new PickerWithPlaceholderColor();
+            using (var renderer = Platform.CreateRendererWithContext(picker, Activity))
+            {
+                var edit = Assert.IsAssignableFrom<PickerRenderer>(renderer).Control;
+                picker.PlaceholderColor = Color.Red;
+                Assert.Equal(0, edit.CurrentHintTextColor);
+
+                picker.Title = "Select system type";
+                Assert.Equal(unchecked((int)0xFFFF0000), edit.CurrentHintTextColor);
+
+                picker.PlaceholderColor = Color.Blue;
+                Assert.Equal(unchecked((int)0xFF0000FF), edit.CurrentHintTextColor);
+            }
+        }
+    }
+}
