@@ -18,8 +18,8 @@ namespace MiraDor.Views
             // The pickers form a chain: LED type fills primary status, and primary status fills
             // secondary status. Each handler picks the first item of the next picker so the chain
             // runs on by itself.
-            pckLEDTypes.SelectedIndexChanged += (sender, args) => {
-                App.Locator.ErrorCodeIdentification.SelectionChanged();
+            pckLEDTypes.SelectedIndexChanged += async (sender, args) => {
+                await App.Locator.ErrorCodeIdentification.SelectionChanged();
 
                 // Index 0 is set only when the list is not empty, because an empty picker has no
                 // item there.
@@ -29,12 +29,12 @@ namespace MiraDor.Views
                 }
             };
 
-            pckPrimaryLEDStatus.SelectedIndexChanged += (sender, args) => {
+            pckPrimaryLEDStatus.SelectedIndexChanged += async (sender, args) => {
                 // The SelectedItem check skips the event raised when the items are refilled and no
                 // item is selected.
                 if(pckPrimaryLEDStatus.SelectedItem != null) 
                 { 
-                    App.Locator.ErrorCodeIdentification.PrimaryLedSelectionChanged();
+                    await App.Locator.ErrorCodeIdentification.PrimaryLedSelectionChanged();
 
                     if (pckSecondaryLEDStatus.Items.Count > 0)
                     {
