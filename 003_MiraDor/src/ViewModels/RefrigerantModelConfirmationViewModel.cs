@@ -415,6 +415,12 @@ namespace MiraDor.ViewModels
                         .First(f => f.Code == "RefrigerantModelConfirmationPage-ChooseText")
                         .Description;
 
+                    _selectSinglePipeSizeText = contentBlocks
+                        .First(f =>
+                            f.Code ==
+                            "RefrigerantModelConfirmationPage-SelectSinglePipeSizeText")
+                        .Description;
+
                     SelectMainPipeSizeText = contentBlocks
                         .First(f =>
                             f.Code == "RefrigerantModelConfirmationPage-SelectMainPipeSizeText")
@@ -428,12 +434,6 @@ namespace MiraDor.ViewModels
 
                     _diameterFormat = contentBlocks
                         .First(f => f.Code == "RefrigerantModelConfirmationPage-DiameterFormat")
-                        .Description;
-
-                    _selectSinglePipeSizeText = contentBlocks
-                        .First(f =>
-                            f.Code ==
-                            "RefrigerantModelConfirmationPage-SelectSinglePipeSizeText")
                         .Description;
                 }
 
