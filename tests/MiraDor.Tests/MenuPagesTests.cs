@@ -1,5 +1,3 @@
-using System;
-using MiraDor.Device;
 using Xunit;
 
 namespace MiraDor.Tests
@@ -90,45 +88,6 @@ namespace MiraDor.Tests
                 Assert.StartsWith("== ModelTypesPage", phone.Send("tap SEARCH FOR ERROR CODE"));
                 Assert.StartsWith("== MainMenuPage", phone.Send("tap Back"));
                 Assert.StartsWith("== ScanBarcodePage", phone.Send("tap Scan"));
-            }
-        }
-    }
-
-    /// <summary>Starts after the Wi-Fi-only switch is off; its own server, since it changes the data version.</summary>
-    public class WifiOnlyOffStartTests : IClassFixture<SyncServerFixture>
-    {
-        private readonly SyncServerFixture _server;
-
-        public WifiOnlyOffStartTests(SyncServerFixture server)
-        {
-            _server = server;
-        }
-
-        /// <summary>
-        /// With Wi-Fi only off, the next start checks the server and shows the new terms, which
-        /// hardware back cannot leave; Decline goes on to the main menu.
-        /// </summary>
-        [Fact]
-        public void NewVersionShowsTermsThatBackCannotLeave()
-        {
-            string folder;
-            using (var phone = _server.StartInstalled())
-            {
-                folder = Environment.GetEnvironmentVariable("HOME"); // the device points HOME at its data folder
-                phone.Send("tap ☰");
-                phone.Send("tap Settings");
-                phone.Send("toggle 4");
-            }
-            _server.Update("Settings", 1, "Version", "1.0.1");
-
-            using (var phone = Phone.Start(folder))
-            {
-                Assert.StartsWith("== PlainTermsAndConditionsPage", phone.Screen);
-                // Back to the old version: a back that reran the start would now reach the main menu.
-                _server.Update("Settings", 1, "Version", "1.0.0");
-                Assert.StartsWith("== PlainTermsAndConditionsPage", phone.Send("back"));
-                Assert.False(phone.Ended);
-                Assert.StartsWith("== MainMenuPage", phone.Send("tap Decline"));
             }
         }
     }

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using MiraDor.Device;
 using Xunit;
 
@@ -18,10 +16,7 @@ namespace MiraDor.Tests
         [Fact]
         public void FreshStartWithoutServerShowsSplashAndErrorToast()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var port = SyncServerFixture.FreePort();
             Environment.SetEnvironmentVariable("MIRADOR_API_URL", $"http://127.0.0.1:{port}/api/");
             try
             {

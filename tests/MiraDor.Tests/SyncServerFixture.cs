@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
 using MiraDor.Device;
@@ -71,6 +73,16 @@ namespace MiraDor.Tests
             _server.StopAsync().Wait();
             Environment.SetEnvironmentVariable("MIRADOR_API_URL", null);
             Directory.Delete(_folder, true);
+        }
+
+        /// <summary>A loopback port where nothing listens.</summary>
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         private string NewDataFolder()

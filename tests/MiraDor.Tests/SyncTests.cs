@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using MiraDor.Device;
 using Xunit;
@@ -43,6 +41,8 @@ namespace MiraDor.Tests
             using (var phone = _server.StartFresh())
             {
                 Assert.Equal(Terms.Replace("TERMS AND CONDITIONS", "CONDITIONS OF USE").Replace("Accept", "I agree"), phone.Screen.Trim());
+                Assert.StartsWith("== PlainTermsAndConditionsPage", phone.Send("back"));
+                Assert.False(phone.Ended);
             }
         }
 
@@ -101,7 +101,7 @@ namespace MiraDor.Tests
         {
             var folder = InstalledWithWifiOnlyOff();
             var url = Environment.GetEnvironmentVariable("MIRADOR_API_URL");
-            Environment.SetEnvironmentVariable("MIRADOR_API_URL", $"http://127.0.0.1:{FreePort()}/api/");
+            Environment.SetEnvironmentVariable("MIRADOR_API_URL", $"http://127.0.0.1:{SyncServerFixture.FreePort()}/api/");
             try
             {
                 using (var phone = Phone.Start(folder))
@@ -239,15 +239,6 @@ namespace MiraDor.Tests
                 // The device points HOME at the data folder while the phone runs.
                 return Environment.GetEnvironmentVariable("HOME");
             }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 }
