@@ -37,7 +37,6 @@ namespace Android
         {
             public const string Camera = "android.permission.CAMERA";
             public const string Vibrate = "android.permission.VIBRATE";
-            public const string Internet = "android.permission.INTERNET";
         }
     }
 }
@@ -306,12 +305,7 @@ namespace Android.Views
 
             public LayoutParams(int width, int height)
             {
-                Width = width;
-                Height = height;
             }
-
-            public int Width { get; }
-            public int Height { get; }
         }
     }
 
