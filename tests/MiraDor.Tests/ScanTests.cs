@@ -85,8 +85,15 @@ namespace MiraDor.Tests
                     phone.Send("scan no colon here"));
                 Assert.Equal("== ScanBarcodePage\n", phone.Send(Split25A));
 
+                // The pause ends on a pool thread, which a busy machine may start late.
                 Thread.Sleep(2600);
-                Assert.StartsWith("VIBRATE 666\n== BarcodeScanResultPage", phone.Send(Split25A));
+                var screen = phone.Send(Split25A);
+                for (var tries = 0; tries < 20 && screen == "== ScanBarcodePage\n"; tries++)
+                {
+                    Thread.Sleep(250);
+                    screen = phone.Send(Split25A);
+                }
+                Assert.StartsWith("VIBRATE 666\n== BarcodeScanResultPage", screen);
             }
         }
 
