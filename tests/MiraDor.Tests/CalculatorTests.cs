@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using MiraDor.Device;
 using Xunit;
@@ -157,7 +155,7 @@ namespace MiraDor.Tests
             {
                 Drive(phone, OpenVrf("VRF140D").Concat(new[] { "type 13 3", "tap Next", "type 6 15", "type 8 20", "tap Calculate" }).ToArray());
                 Drive(phone, "tap Send by e-mail", "type 2 vrf@example.com");
-                var token = SetServerToken("revoked");
+                var token = _server.SetToken("revoked");
                 try
                 {
                     Assert.Contains("Label: Sending failed, please try again.", Drive(phone, "tap Send"));
@@ -165,7 +163,7 @@ namespace MiraDor.Tests
                 }
                 finally
                 {
-                    SetServerToken(token);
+                    _server.SetToken(token);
                 }
                 Assert.Contains("Label: The e-mail has been sent.", Drive(phone, "tap Send"));
                 Assert.Contains("\"email\":\"vrf@example.com\",\"pipeLength\":\"\",\"maxPipeLength\":\"\",\"additionalCharge\":\"2.41",
@@ -243,16 +241,6 @@ namespace MiraDor.Tests
         private static string Labels(params string[] texts)
         {
             return string.Join("\n", texts.Select(t => "Label: " + t));
-        }
-
-        /// <summary>Changes the API token the server accepts; returns the one it had.</summary>
-        private string SetServerToken(string token)
-        {
-            var data = JsonNode.Parse(File.ReadAllText(_server.DataFile));
-            var old = (string)data["webApiToken"];
-            data["webApiToken"] = token;
-            File.WriteAllText(_server.DataFile, data.ToJsonString());
-            return old;
         }
     }
 }

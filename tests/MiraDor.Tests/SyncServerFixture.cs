@@ -68,6 +68,16 @@ namespace MiraDor.Tests
             File.WriteAllText(DataFile, data.ToJsonString());
         }
 
+        /// <summary>Changes the API token the server accepts; returns the one it had.</summary>
+        public string SetToken(string token)
+        {
+            var data = JsonNode.Parse(File.ReadAllText(DataFile));
+            var old = (string)data["webApiToken"];
+            data["webApiToken"] = token;
+            File.WriteAllText(DataFile, data.ToJsonString());
+            return old;
+        }
+
         public void Dispose()
         {
             _server.StopAsync().Wait();

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text.Json.Nodes;
 using MiraDor.Device;
 using Xunit;
 
@@ -208,9 +207,7 @@ namespace MiraDor.Tests
         public void StaleTokenIsRenewedForTheVersionCheckAndTheSync()
         {
             var folder = InstalledWithWifiOnlyOff();
-            var data = JsonNode.Parse(File.ReadAllText(_server.DataFile));
-            data["webApiToken"] = "test-token-2";
-            File.WriteAllText(_server.DataFile, data.ToJsonString());
+            _server.SetToken("test-token-2");
             _server.Update("Settings", 1, "Version", "1.0.1");
             using (var phone = Phone.Start(folder))
             {
