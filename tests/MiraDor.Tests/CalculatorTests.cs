@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using MiraDor.Device;
 using Xunit;
@@ -6,8 +8,8 @@ using Xunit;
 namespace MiraDor.Tests
 {
     /// <summary>
-    /// The refrigerant calculator driven through the phone with the seed data; the figures are the
-    /// worked ones of SERVER.md §5 (Split and VRF tables).
+    /// The refrigerant calculator driven through the phone with the seed data; the expected figures
+    /// are worked by hand from the seed's charge rows and the view models' formulas.
     /// </summary>
     public class CalculatorTests : IClassFixture<SyncServerFixture>
     {
@@ -76,6 +78,39 @@ namespace MiraDor.Tests
                 screen = Drive(phone, "type 7 35", "type 11 5", "tap Next");
                 Assert.Contains(SplitResult("40.00", "50", "2.90", "0.38", "3.28", "2.21"), screen);
                 Assert.Contains(DifferentSizesNote, screen);
+            }
+        }
+
+        /// <summary>A main size with two rows (two branch sizes) lists the branch sizes to choose
+        /// from; the server gets a second 9.52 Twin row for SPLIT100B before the first sync.</summary>
+        [Fact]
+        public void TwinMainSizeWithTwoBranchSizesOffersTheBranchChoice()
+        {
+            var seed = File.ReadAllText(_server.DataFile);
+            var data = JsonNode.Parse(seed);
+            data["records"]["ModelPipeCharges"].AsArray().Add(JsonNode.Parse("{\"ID\": 5, \"ModelID\": 2, " +
+                "\"SystemTypeID\": 2, \"MainPipeSizeID\": 2, \"BranchPipeSizeID\": 2, \"AdditionalChargeBranchPipePerMetre\": 54, " +
+                "\"FactoryChargeKg\": 2.9, \"FactoryChargePipeLength\": 30, \"MaxPipeLength\": 50, " +
+                "\"AdditionalChargeMainPipePerMetre\": 54, \"IsActive\": true}"));
+            File.WriteAllText(_server.DataFile, data.ToJsonString());
+            try
+            {
+                using (var phone = _server.StartFresh())
+                {
+                    var screen = Drive(phone, new[] { "tap Accept" }.Concat(OpenSplit("SPLIT100B")).Concat(new[] { "pick 5 1", "pick 6 0" }).ToArray());
+                    Assert.Contains("Picker \"Select branch pipe size\": 6.35 mm (1/4\") | 9.52 mm (3/8\")", screen);
+                    Assert.DoesNotContain("Button: Choose", screen);
+
+                    screen = Drive(phone, "pick 7 1", "tap Choose");
+                    Assert.Contains("Label: Total branch pipe length\nLabel: Liquid pipe 9.52 mm (3/8\")", screen);
+
+                    screen = Drive(phone, "type 7 35", "type 11 5", "tap Next");
+                    Assert.Contains(SplitResult("40.00", "50", "2.90", "0.54", "3.44", "2.32"), screen);
+                }
+            }
+            finally
+            {
+                File.WriteAllText(_server.DataFile, seed);
             }
         }
 

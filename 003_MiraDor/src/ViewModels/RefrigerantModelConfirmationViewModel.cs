@@ -768,7 +768,7 @@ namespace MiraDor.ViewModels
                         AvailableBranchPipeSizes.CollectionChanged +=
                             AvailableBranchPipeSizesOnCollectionChanged;
                         foreach (var branchPipeId in selectedModelPipeCharges.Select(t =>
-                            t.MainPipeSizeID).Distinct())
+                            t.BranchPipeSizeID.Value).Distinct())
                         {
                             var pipeSize = await pipeSizesRepository.Get(branchPipeId);
                             AvailableBranchPipeSizes.Add(new DisplayHelperWithSizeForSorting
