@@ -1,5 +1,5 @@
 // Stand-in for the MiraDor app's sync web API (the real server can't be had).
-// It answers the app's calls as described in shared/SERVER.md §1, on loopback only:
+// It answers the calls the app's REST clients make, on loopback only:
 //   GET  api/auth/begin                  -> the API token (Basic auth with the app credentials)
 //   GET  api/sync/GetSyncEntitiesOrdered -> the entity names in apply order (Basic + WebApiToken)
 //   GET  api/sync/getsync?EntityTypes=&SyncTypes=&DateFrom= -> NEW/UPDATED/DELETED groups (Basic + token)
@@ -104,7 +104,9 @@ public static class SyncServerHost
         var asked = Split(q["SyncTypes"]).Select(s => s.ToUpperInvariant()).ToList();
         var syncTypes = asked.Count == 0 || asked.Contains("ALL") ? SyncTypeNames : SyncTypeNames.Where(asked.Contains).ToArray();
         var from = ParseDateFrom(q["DateFrom"]);
-        var df = from == BeginningOfTime ? from : from.AddHours(-24);   // safety margin (SERVER.md §1.3, §6.6)
+        // Safety margin: the app may send its last sync time shifted by the device's UTC offset
+        // (up to 14 h), and a record sent twice is harmless.
+        var df = from == BeginningOfTime ? from : from.AddHours(-24);
 
         var groups = new JsonArray();
         foreach (var type in types)
