@@ -16,12 +16,16 @@ namespace Android.OS
         private readonly Stopwatch _clock = Stopwatch.StartNew();
         private long _lastActivity;
         private int _asyncOperations;
+        // Set on the main thread; work started from it (tasks, timers) carries it to pool threads.
+        private readonly AsyncLocal<Looper> _origin;
+        private int _poolThreadsAtWork;
         private bool _running;
         private bool _quit;
 
         private Looper()
         {
             _thread = new Thread(Loop) { IsBackground = true, Name = "main" };
+            _origin = new AsyncLocal<Looper>(OnOriginChanged);
         }
 
         public static Looper MainLooper { get; private set; }
@@ -88,7 +92,8 @@ namespace Android.OS
 
         /// <summary>
         /// Waits until nothing is queued or running, no async void operation started on the main
-        /// thread is still going, and nothing has happened for the settle time; or the loop quit.
+        /// thread is still going, no pool thread runs work started from it and the pool has no
+        /// work waiting for a thread, and nothing has happened for the settle time; or the loop quit.
         /// </summary>
         public bool WaitStill(TimeSpan settle, TimeSpan timeout)
         {
@@ -98,6 +103,7 @@ namespace Android.OS
                 lock (_queue)
                 {
                     if (_quit || (_queue.Count == 0 && !_running && _asyncOperations == 0
+                        && _poolThreadsAtWork == 0 && ThreadPool.PendingWorkItemCount == 0
                         && _clock.ElapsedMilliseconds - _lastActivity >= settle.TotalMilliseconds))
                     {
                         return true;
@@ -111,6 +117,7 @@ namespace Android.OS
         private void Loop()
         {
             SynchronizationContext.SetSynchronizationContext(new MainThreadContext(this));
+            _origin.Value = this;
             while (true)
             {
                 Action action;
@@ -144,6 +151,19 @@ namespace Android.OS
                 lock (_queue)
                 {
                     _running = false;
+                    _lastActivity = _clock.ElapsedMilliseconds;
+                }
+            }
+        }
+
+        /// <summary>A pool thread starts or ends a piece of work that came from the main thread.</summary>
+        private void OnOriginChanged(AsyncLocalValueChangedArgs<Looper> change)
+        {
+            if (change.ThreadContextChanged && Thread.CurrentThread.IsThreadPoolThread)
+            {
+                lock (_queue)
+                {
+                    _poolThreadsAtWork += change.CurrentValue == this ? 1 : -1;
                     _lastActivity = _clock.ElapsedMilliseconds;
                 }
             }
