@@ -15,10 +15,10 @@ namespace Android.OS
         private readonly Thread _thread;
         private readonly Stopwatch _clock = Stopwatch.StartNew();
         private long _lastActivity;
+        // Async void operations started on the main thread, and pool threads running work from it.
         private int _asyncOperations;
         // Set on the main thread; work started from it (tasks, timers) carries it to pool threads.
         private readonly AsyncLocal<Looper> _origin;
-        private int _poolThreadsAtWork;
         private bool _running;
         private bool _quit;
 
@@ -103,7 +103,7 @@ namespace Android.OS
                 lock (_queue)
                 {
                     if (_quit || (_queue.Count == 0 && !_running && _asyncOperations == 0
-                        && _poolThreadsAtWork == 0 && ThreadPool.PendingWorkItemCount == 0
+                        && ThreadPool.PendingWorkItemCount == 0
                         && _clock.ElapsedMilliseconds - _lastActivity >= settle.TotalMilliseconds))
                     {
                         return true;
@@ -161,11 +161,7 @@ namespace Android.OS
         {
             if (change.ThreadContextChanged && Thread.CurrentThread.IsThreadPoolThread)
             {
-                lock (_queue)
-                {
-                    _poolThreadsAtWork += change.CurrentValue == this ? 1 : -1;
-                    _lastActivity = _clock.ElapsedMilliseconds;
-                }
+                CountOperation(change.CurrentValue == this ? 1 : -1);
             }
         }
 
