@@ -32,9 +32,9 @@ namespace FENLATIA.Toolkit.XamarinForms.Android
             tv = new TextView(Forms.Context) { LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent) };
             tv.SetTextColor(label.TextColor.ToAndroid());
             tv.SetBackgroundColor(label.BackgroundColor.ToAndroid());
-            // Every link type is on at first, whatever MatchType holds, until MatchType itself
-            // changes.
+            // MatchType as set in markup applies from the start, before the text is set.
             tv.AutoLinkMask = MatchOptions.All;
+            SetDataDetectorType();
             tv.Text = label.Text;
             tv.SetTextSize(ComplexUnitType.Dip, (float)label.FontSize);
             SetNativeControl(tv);
@@ -48,6 +48,8 @@ namespace FENLATIA.Toolkit.XamarinForms.Android
             if (args.PropertyName == DataDetectorLabel.MatchTypeProperty.PropertyName)
             {
                 SetDataDetectorType();
+                // The mask links only text set after it, so the shown text is set again.
+                tv.Text = ((DataDetectorLabel)Element).Text;
             }
         }
 
@@ -56,8 +58,8 @@ namespace FENLATIA.Toolkit.XamarinForms.Android
             if (!(Element is DataDetectorLabel label))
                 return;
 
-            // All and None replace the mask outright; every other value is OR-ed into the current
-            // mask, so flags already set stay on.
+            // All and None replace the mask outright; any other value builds it from its flags
+            // alone, so kinds set before are dropped.
             if (label.MatchType == DataDetectorTypes.All)
             {
                 tv.AutoLinkMask = MatchOptions.All;
@@ -69,6 +71,7 @@ namespace FENLATIA.Toolkit.XamarinForms.Android
                 return;
             }
 
+            tv.AutoLinkMask = MatchOptions.None;
             if (label.MatchType.HasFlag(DataDetectorTypes.Address))
             {
                 tv.AutoLinkMask |= MatchOptions.MapAddresses;

@@ -10,11 +10,21 @@ namespace MiraDor.Droid
 {
     public class PickerWithPlaceholderColorRenderer : PickerRenderer
     {
+        protected override void OnElementChanged(ElementChangedEventArgs<Picker> e)
+        {
+            base.OnElementChanged(e);
+            // A colour and title set before the native view exists are applied here.
+            if (e.NewElement is PickerWithPlaceholderColor picker && picker.Title != null && Control != null)
+            {
+                Control.SetHintTextColor(picker.PlaceholderColor.ToAndroid());
+            }
+        }
+
         protected override void OnElementPropertyChanged(object sender,
                                                  PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            // The hint colour is applied only when one of these two properties changes.
+            // A later change of either property applies the hint colour again.
             if (e.PropertyName == "PlaceholderColor" ||
                 e.PropertyName == "Title")
             {

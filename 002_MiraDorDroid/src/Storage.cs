@@ -28,7 +28,7 @@ namespace MiraDor.Droid
                 var sqliteFilename = "MiraDor.db";
                 string documentsPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
                 var path = Path.Combine(documentsPath, sqliteFilename);
-                return sqliteFilename;
+                return path;
             }
         }
     }

@@ -25,23 +25,21 @@ namespace MiraDor.Tests
             return activity;
         }
 
+        /// <summary>MatchType set in markup applies from the start; a later value replaces the mask.</summary>
         [Fact]
-        public void DataDetectorLabelMaskStartsAtAllThenAllAndNoneReplaceItAndTheOthersAddTheirFlag()
+        public void DataDetectorLabelMaskIsTheMatchTypeFromTheStartAndEachChangeReplacesIt()
         {
-            var label = new DataDetectorLabel { Text = "Call 0800 123 456" };
+            var label = new DataDetectorLabel { Text = "Call 0800 123 456", MatchType = DataDetectorTypes.Email };
             using (var renderer = Platform.CreateRendererWithContext(label, Activity))
             {
                 var view = Assert.IsAssignableFrom<LabelRenderer>(renderer).Control;
-                Assert.Equal(MatchOptions.All, view.AutoLinkMask);
+                Assert.Equal(MatchOptions.EmailAddresses, view.AutoLinkMask);
                 var steps = new[]
                 {
-                    (DataDetectorTypes.None, MatchOptions.None),
-                    (DataDetectorTypes.Address, MatchOptions.MapAddresses),
-                    (DataDetectorTypes.PhoneNumber, MatchOptions.MapAddresses | MatchOptions.PhoneNumbers),
-                    (DataDetectorTypes.Url, MatchOptions.MapAddresses | MatchOptions.PhoneNumbers | MatchOptions.WebUrls),
-                    (DataDetectorTypes.None, MatchOptions.None),
-                    (DataDetectorTypes.Email, MatchOptions.EmailAddresses),
                     (DataDetectorTypes.All, MatchOptions.All),
+                    (DataDetectorTypes.Url, MatchOptions.WebUrls),
+                    (DataDetectorTypes.PhoneNumber | DataDetectorTypes.Address, MatchOptions.PhoneNumbers | MatchOptions.MapAddresses),
+                    (DataDetectorTypes.None, MatchOptions.None),
                 };
                 foreach (var (type, mask) in steps)
                 {
@@ -52,7 +50,7 @@ namespace MiraDor.Tests
         }
 
         [Fact]
-        public void PickerHintTakesPlaceholderColorOnceItHasATitle()
+        public void PickerHintTakesPlaceholderColorOnceItHasATitleEvenIfSetBeforeTheRenderer()
         {
             var picker = new PickerWithPlaceholderColor();
             using (var renderer = Platform.CreateRendererWithContext(picker, Activity))
@@ -66,6 +64,12 @@ namespace MiraDor.Tests
 
                 picker.PlaceholderColor = Color.Blue;
                 Assert.Equal(unchecked((int)0xFF0000FF), edit.CurrentHintTextColor);
+            }
+
+            var preset = new PickerWithPlaceholderColor { Title = "Select pipe size", PlaceholderColor = Color.Red };
+            using (var renderer = Platform.CreateRendererWithContext(preset, Activity))
+            {
+                Assert.Equal(unchecked((int)0xFFFF0000), Assert.IsAssignableFrom<PickerRenderer>(renderer).Control.CurrentHintTextColor);
             }
         }
     }
