@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using Settings = MiraDor.Model.Settings;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -107,7 +108,7 @@ namespace MiraDor
                 // converted to UTC before formatting, and a value of Unspecified kind is treated
                 // as local time. It is written as year-month-day, a space, and 24-hour hours,
                 // minutes and seconds.
-                var additionalDuration = string.Format("?EntityTypes={0}&SyncTypes={1}&DateFrom={2:yyyy-MM-dd HH:mm:ss}", entityType, syncType, syncDate.ToUniversalTime());
+                var additionalDuration = string.Format(CultureInfo.InvariantCulture, "?EntityTypes={0}&SyncTypes={1}&DateFrom={2:yyyy-MM-dd HH:mm:ss}", entityType, syncType, syncDate.ToUniversalTime());
 
                 HttpResponseMessage response = httpClient.GetAsync(additionalDuration).Result;
 
@@ -160,7 +161,8 @@ namespace MiraDor
         public static async Task SyncApp(string entityList, DateTime lastSyncDate, string webApiToken)
         {
             Console.WriteLine("Entering SyncApp");
-            var syncRecordResult = await Api_GetSync(entityList, SyncTypeEnum.ALL, lastSyncDate, webApiToken);
+            var syncRecordResult = await Api_GetSync(entityList, SyncTypeEnum.ALL, lastSyncDate, webApiToken)
+                                   ?? throw new HttpRequestException("The sync request failed.");
             if (syncRecordResult.ItemCount > 0)
             {
                 // Each factory blocks on CreateAsync. Wrapping it in Lazy means a repository is
@@ -653,7 +655,8 @@ namespace MiraDor
 
         /// <summary>
         /// Builds the terms-and-conditions texts, the loading text and the data version from a sync
-        /// response. If nothing arrives, every field keeps its default.
+        /// response. If the response holds nothing, every field keeps its default; a request that
+        /// fails again after the retry throws.
         /// </summary>
         public static async Task<TACHelper> GetVersionNumberAndTAC(DateTime lastSyncDate, string webApiToken)
         {
@@ -666,7 +669,8 @@ namespace MiraDor
             if (syncRecordResult == null)
             {
                 // The retry happens only once, with a token freshly obtained from auth/begin.
-                syncRecordResult = await Api_GetSync("ContentBlocks,ContentBlockDetails,Settings,Languages", SyncTypeEnum.NEW, lastSyncDate, await Api_GetToken());
+                syncRecordResult = await Api_GetSync("ContentBlocks,ContentBlockDetails,Settings,Languages", SyncTypeEnum.NEW, lastSyncDate, await Api_GetToken())
+                                   ?? throw new HttpRequestException("The sync request failed.");
             }
 
             var syncContentBlocksRecord = new List<ContentBlocks>();

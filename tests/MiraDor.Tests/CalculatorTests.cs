@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -60,7 +61,8 @@ namespace MiraDor.Tests
         }
 
         /// <summary>Also shows the confirmation page's pickers work: their handlers only act for a
-        /// PickerWithPlaceholderColor, and each has its title.</summary>
+        /// PickerWithPlaceholderColor, and each has its title. A main length alone does not pass an
+        /// empty branch field.</summary>
         [Fact]
         public void TwinSystemWithBranchPipeAddsTheBranchCharge()
         {
@@ -75,7 +77,11 @@ namespace MiraDor.Tests
                 Assert.Contains("Label: Total main pipe length\nLabel: Liquid pipe 9.52 mm (3/8\")", screen);
                 Assert.Contains("Label: Total branch pipe length\nLabel: Liquid pipe 6.35 mm (1/4\")", screen);
 
-                screen = Drive(phone, "type 7 35", "type 11 5", "tap Next");
+                screen = Drive(phone, "type 7 35", "tap Next");
+                Assert.StartsWith("== RefrigerantSplitInputPage", screen);
+                Assert.Contains("Label: Please enter the pipe length.", screen);
+
+                screen = Drive(phone, "type 11 5", "tap Next");
                 Assert.Contains(SplitResult("40.00", "50", "2.90", "0.38", "3.28", "2.21"), screen);
                 Assert.Contains(DifferentSizesNote, screen);
             }
@@ -106,6 +112,56 @@ namespace MiraDor.Tests
 
                     screen = Drive(phone, "type 7 35", "type 11 5", "tap Next");
                     Assert.Contains(SplitResult("40.00", "50", "2.90", "0.54", "3.44", "2.32"), screen);
+                }
+            }
+            finally
+            {
+                File.WriteAllText(_server.DataFile, seed);
+            }
+        }
+
+        /// <summary>
+        /// Charge rows beyond the seed, changed on the server before the first sync: SPLIT25A gets a
+        /// second Single row and its first row loses the factory length (Confirm goes on with the
+        /// first row, which charges the whole length: 20 m at 20 g/m); SPLIT100B's Twin rows share
+        /// the 9.52 main size (only the branch size is asked for); and the main plus branch message
+        /// is missing (an over-long pair is refused without it).
+        /// </summary>
+        [Fact]
+        public void ConfirmationAndInputCopeWithChargeRowsBeyondTheSeed()
+        {
+            var seed = File.ReadAllText(_server.DataFile);
+            var data = JsonNode.Parse(seed);
+            var records = data["records"];
+            var charges = records["ModelPipeCharges"].AsArray();
+            charges[0]["FactoryChargePipeLength"] = null;
+            charges[3]["MainPipeSizeID"] = 2;
+            charges[3]["BranchPipeSizeID"] = 2;
+            charges.Add(JsonNode.Parse("{\"ID\": 6, \"ModelID\": 1, \"SystemTypeID\": 1, \"MainPipeSizeID\": 2, " +
+                "\"BranchPipeSizeID\": null, \"AdditionalChargeBranchPipePerMetre\": null, \"FactoryChargeKg\": 1.5, " +
+                "\"FactoryChargePipeLength\": 15, \"MaxPipeLength\": 30, \"AdditionalChargeMainPipePerMetre\": 40, \"IsActive\": true}"));
+            var blocks = records["ContentBlocks"].AsArray();
+            blocks.Remove(blocks.First(b => (string)b["Code"] == "RefrigerantSplitInputPage-ErrorMessageBranchPipe"));
+            File.WriteAllText(_server.DataFile, data.ToJsonString());
+            try
+            {
+                using (var phone = _server.StartFresh())
+                {
+                    var screen = Drive(phone, new[] { "tap Accept" }.Concat(OpenSplit("SPLIT25A")).ToArray());
+                    Assert.Contains("Label: Total pipe length\nLabel: Liquid pipe 6.35 mm (1/4\")", screen);
+                    Assert.Contains(SplitResult("20.00", "25", "0.95", "0.40", "1.35", "0.91"), Drive(phone, "type 7 20", "tap Next"));
+
+                    screen = Drive(phone, new[] { "tap Home" }.Concat(OpenSplit("SPLIT100B")).Concat(new[] { "pick 5 1" }).ToArray());
+                    Assert.Contains("Picker \"Select branch pipe size\": 6.35 mm (1/4\") | 9.52 mm (3/8\")", screen);
+                    Assert.DoesNotContain("Select pipe size", screen);
+                    Assert.DoesNotContain("Button: Choose", screen);
+
+                    screen = Drive(phone, "pick 6 1", "tap Choose");
+                    Assert.Contains("Label: Total main pipe length\nLabel: Liquid pipe 9.52 mm (3/8\")", screen);
+                    Assert.Contains("Label: Total branch pipe length\nLabel: Liquid pipe 9.52 mm (3/8\")", screen);
+
+                    Assert.StartsWith("== RefrigerantSplitInputPage", Drive(phone, "type 7 45", "type 11 10", "tap Next"));
+                    Assert.Contains(SplitResult("40.00", "50", "2.90", "0.66", "3.56", "2.40"), Drive(phone, "type 7 35", "type 11 5", "tap Next"));
                 }
             }
             finally
@@ -183,6 +239,7 @@ namespace MiraDor.Tests
             }
         }
 
+        /// <summary>Refused by the server, or the server not reached: both say so and keep the address.</summary>
         [Fact]
         public void RefusedEmailSaysSoAndKeepsTheAddressForARetry()
         {
@@ -199,6 +256,18 @@ namespace MiraDor.Tests
                 finally
                 {
                     _server.SetToken(token);
+                }
+
+                var url = Environment.GetEnvironmentVariable("MIRADOR_API_URL");
+                Environment.SetEnvironmentVariable("MIRADOR_API_URL", $"http://127.0.0.1:{SyncServerFixture.FreePort()}/api/");
+                try
+                {
+                    Assert.Contains("Label: Sending failed, please try again.", Drive(phone, "tap Send"));
+                    Drive(phone, "tap OK");
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("MIRADOR_API_URL", url);
                 }
                 Assert.Contains("Label: The e-mail has been sent.", Drive(phone, "tap Send"));
                 Assert.Contains("\"email\":\"vrf@example.com\",\"pipeLength\":\"\",\"maxPipeLength\":\"\",\"additionalCharge\":\"2.41",

@@ -1,3 +1,6 @@
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace MiraDor.Tests
@@ -15,7 +18,8 @@ namespace MiraDor.Tests
         /// <summary>
         /// Split → Indoor → Red &amp; Green: each picker is filled from the previous choice and
         /// starts on its prompt; Blinking/On gives E1, Blinking/Off the two rows E7 and E8; Clear
-        /// reloads the LED type picker and drops the status pickers.
+        /// reloads the LED type picker and drops the status pickers and Find, and so does another
+        /// LED type.
         /// </summary>
         [Fact]
         public void LedPatternLeadsToItsFaultDescriptions()
@@ -43,13 +47,19 @@ namespace MiraDor.Tests
                 var cleared = phone.Send("tap Clear");
                 Assert.Contains("4. Picker \"\": Select LED colours | Red & Green | Yellow & Green\n", cleared);
                 Assert.DoesNotContain("Select Red LED status", cleared);
+                Assert.DoesNotContain("Find", cleared);
                 Assert.Contains("6. Picker \"\": [Select Yellow LED status] | Blinking | Flashes 2 times", phone.Send("pick 4 2"));
+
+                phone.Send("pick 6 1");
+                Assert.Contains("Button: Find", phone.Send("pick 8 2"));
+                Assert.DoesNotContain("Find", phone.Send("pick 4 1"));
             }
         }
 
         /// <summary>
         /// Changing the primary status after a full choice refills the secondary picker on its
         /// prompt and hides Find, so Find cannot search with the earlier pair; the new pair is found.
+        /// Going back to the primary prompt hides Find too.
         /// </summary>
         [Fact]
         public void ChangingThePrimaryStatusAsksForTheSecondaryAgain()
@@ -70,6 +80,43 @@ namespace MiraDor.Tests
 
                 phone.Send("pick 8 1");
                 Assert.Contains("3. Row: Error code : E6 | Description of fault | Indoor fan motor error\n4. Button: Back", phone.Send("tap Find"));
+
+                phone.Send("back");
+                Assert.DoesNotContain("Find", phone.Send("pick 6 0"));
+            }
+        }
+
+        /// <summary>
+        /// A circuit board with one LED type: its picker stays hidden and the primary statuses are
+        /// there at once (the server's data loses the VRF board's second LED type before the first
+        /// sync); Blinking/On gives E10.
+        /// </summary>
+        [Fact]
+        public void SingleLedTypeOffersItsStatusesAtOnce()
+        {
+            var seed = File.ReadAllText(_server.DataFile);
+            var data = JsonNode.Parse(seed);
+            var ledTypes = data["records"]["ModelTypeLEDTypes"].AsArray();
+            ledTypes.Remove(ledTypes.First(r => (int)r["ID"] == 6));
+            File.WriteAllText(_server.DataFile, data.ToJsonString());
+            try
+            {
+                using (var phone = _server.StartFresh())
+                {
+                    phone.Send("tap Accept");
+                    phone.Send("tap SEARCH FOR ERROR CODE");
+                    phone.Send("tap VRF system");
+                    var screen = phone.Send("tap Error codes on the outdoor unit PCB");
+                    Assert.Contains("4. Label: Select Red LED status\n5. Picker \"\": [Select Red LED status] | Blinking\n6. Button: Clear", screen);
+
+                    phone.Send("pick 5 1");
+                    phone.Send("pick 7 1");
+                    Assert.Contains("3. Row: Error code : E10 | Description of fault", phone.Send("tap Find"));
+                }
+            }
+            finally
+            {
+                File.WriteAllText(_server.DataFile, seed);
             }
         }
 

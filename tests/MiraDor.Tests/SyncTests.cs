@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.Json.Nodes;
 using MiraDor.Device;
 using Xunit;
 
@@ -215,6 +216,29 @@ namespace MiraDor.Tests
                 phone.Send("tap Accept");
                 phone.Send("tap ☰");
                 Assert.Contains("3. Label: Data version 1.0.1", phone.Send("tap About"));
+            }
+        }
+
+        /// <summary>
+        /// The server refuses the app's credentials: the first run's version check, and the sync
+        /// after the terms were accepted, say the sync failed and stay on the splash page.
+        /// </summary>
+        [Fact]
+        public void RefusedSyncSaysItFailed()
+        {
+            using (var phone = _server.StartFresh())
+            {
+                Assert.Equal(Terms, phone.Screen.Trim());
+                var data = JsonNode.Parse(File.ReadAllText(_server.DataFile));
+                data["apiPassword"] = "changed";
+                File.WriteAllText(_server.DataFile, data.ToJsonString());
+                Assert.Contains("TOAST Error : The sync request failed.", phone.Send("tap Accept"));
+                Assert.StartsWith("== SplashPage", phone.Screen);
+            }
+            using (var phone = _server.StartFresh())
+            {
+                Assert.Contains("TOAST Error : The sync request failed.", phone.StartOutput);
+                Assert.StartsWith("== SplashPage", phone.Screen);
             }
         }
 

@@ -137,7 +137,9 @@ namespace MiraDor.Helpers
             {
                 _navigation.Navigation.RemovePage(_navigation.Navigation.NavigationStack[_navigation.Navigation.NavigationStack.Count - 2]);
             }
-            _navigation.Navigation.PopAsync();
+            // A target already on top stays where it is.
+            if (page != _navigation.CurrentPage)
+                _navigation.Navigation.PopAsync();
         }
 
         public void JumpTo(string homePageKey, string destinationPageKey)

@@ -32,8 +32,7 @@ namespace MiraDor.Helpers
         {
             get
             {
-                // The parsed configuration is cached. A later setter call stores new JSON but does
-                // not replace the cached instance.
+                // The parsed configuration is cached; the setter replaces the cached instance.
                 if (_appInstance == null)
                 {
                     try
@@ -62,6 +61,7 @@ namespace MiraDor.Helpers
             {
                 var json = JsonConvert.SerializeObject(value);
                 _properties["MyBroker_AppConfiguration"] = json;
+                _appInstance = value;
 
             }
         }
@@ -265,9 +265,9 @@ namespace MiraDor.Helpers
             {
                 _properties["MyBroker_UserPassword"] = "";
             }
-            if (_properties.ContainsKey("MyBroker_RememberMe"))
+            if (_properties.ContainsKey("PolicyHolderDemo_RememberMe"))
             {
-                _properties["MyBroker_RememberMe"] = "";
+                _properties["PolicyHolderDemo_RememberMe"] = "";
             }
             if (_properties.ContainsKey("MyBroker_UserRole"))
             {
@@ -283,8 +283,9 @@ namespace MiraDor.Helpers
             }
             if (_properties.ContainsKey("MyBroker_AppConfiguration"))
             {
-                // The instance cached by the AppConfiguration getter is not reset here.
+                // The instance cached by the AppConfiguration getter is dropped as well.
                 _properties["MyBroker_AppConfiguration"] = null;
+                _appInstance = null;
             }
             if (_properties.ContainsKey("MyBroker_UserLinks"))
             {

@@ -418,6 +418,10 @@ namespace MiraDor.ViewModels
                         ledTypesList.Add(led.Value);
                     }
                     LedTypesList = ledTypesList;
+
+                    // The only LED type is chosen at once, since its picker stays hidden.
+                    if (ledList.Count == 1)
+                        SelectedLEDType = ledTypesList[0];
                 }
             }
             catch (Exception ex)
@@ -439,6 +443,9 @@ namespace MiraDor.ViewModels
         {
             try
             {
+                // Find stays hidden until a full new choice is made.
+                IsFindButtonVisible = false;
+
                 // Choosing the placeholder, or clearing the selection, hides the primary status
                 // list and keeps the earlier data.
                 if (SelectedLEDType == SelectStatusText || string.IsNullOrEmpty(SelectedLEDType))
@@ -535,6 +542,7 @@ namespace MiraDor.ViewModels
                 SecondaryLEDStatusList = new List<string>();
                 IsSecondaryLEDStatusVisible = false;
                 dicSecondaryLEDStatus = new Dictionary<int, string>();
+                IsFindButtonVisible = false;
 
                 // With no LED types loaded there is nothing to match the selection against.
                 if (LedTypeList.Count == 0)
@@ -618,8 +626,10 @@ namespace MiraDor.ViewModels
             PrimaryBackgroundColor = (Color)Application.Current.Resources["AppDarkGrey"];
             SecondaryBackgroundColor = (Color)Application.Current.Resources["AppDarkGrey"];
 
-             // Clear rebuilds the LED type list through LoadData. The status lists, selections and
-             // Find visibility are not reset here.
+             // Clear rebuilds the LED type list through LoadData, which empties the LED type
+             // choice; the pickers' chain then hides the status lists. Find stays hidden until a
+             // new full choice.
+             IsFindButtonVisible = false;
              await LoadData();
         }
         /// <summary>

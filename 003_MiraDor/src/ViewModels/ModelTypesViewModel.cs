@@ -74,12 +74,10 @@ namespace MiraDor.ViewModels
                 var returnedModels = await modelTypeDetailsRepository.GetModelTypeDetail(obj);
                 if (returnedModels != null && returnedModels.Count > 0)
                 {
-                    // When no detail comes back, SelectedModelDetail keeps its earlier value and
-                    // that value is still passed on to the next page.
+                    // Only a returned detail opens the next page; without one the page stays.
                     SelectedModelDetail = returnedModels.First();
+                    _navigationService.NavigateTo("PCBTypesPage", SelectedModelDetail);
                 }
-
-                _navigationService.NavigateTo("PCBTypesPage", SelectedModelDetail);
             }
             catch (Exception ex)
             {

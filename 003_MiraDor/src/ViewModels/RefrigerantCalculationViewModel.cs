@@ -516,10 +516,11 @@ namespace MiraDor.ViewModels
 
                         // The per-metre rate is divided by 1000 to give kg, since the result is
                         // added to FactoryChargeKg. Example: main 10 m, factory length 7.5 m, rate
-                        // 20 gives 2.5 × 0.02 = 0.05 kg.
+                        // 20 gives 2.5 × 0.02 = 0.05 kg. Without a factory length the whole main
+                        // length is charged.
                         if (modelPipeCharges.AdditionalChargeMainPipePerMetre != null)
                             _calculationResult.AdditionalLengthCharge =
-                                (ModelCalculationData.MainPipeLength - modelPipeCharges.FactoryChargePipeLength.Value) *
+                                (ModelCalculationData.MainPipeLength - modelPipeCharges.FactoryChargePipeLength.GetValueOrDefault()) *
                                 (modelPipeCharges.AdditionalChargeMainPipePerMetre.Value / 1000);
 
                         // The whole branch length is charged, with no factory allowance. Example:

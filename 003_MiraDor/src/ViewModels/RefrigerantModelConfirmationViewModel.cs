@@ -514,7 +514,7 @@ namespace MiraDor.ViewModels
                         {
                             ModelPipeChargeID = modelPipeCharges.Count > 1
                                 ? modelPipeCharges.First(t =>
-                                        t.SystemTypeID == SelectedSystemType.ID)
+                                        t.SystemTypeID == modelPipeCharges[0].SystemTypeID)
                                     .ID
                                 : modelPipeCharges[0].ID,
                             ShowDifferentSizesMessage =
@@ -662,14 +662,14 @@ namespace MiraDor.ViewModels
                             // text.
                             AvailableBranchPipeSizes.CollectionChanged +=
                                 AvailableBranchPipeSizesOnCollectionChanged;
-                            foreach (var mainPipeId in selectedModelPipeCharges
-                                .Select(t => t.MainPipeSizeID).Distinct())
+                            foreach (var branchPipeId in selectedModelPipeCharges
+                                .Select(t => t.BranchPipeSizeID.Value).Distinct())
                             {
-                                var pipeSize = await pipeSizesRepository.Get(mainPipeId);
+                                var pipeSize = await pipeSizesRepository.Get(branchPipeId);
                                 AvailableBranchPipeSizes.Add(
                                     new DisplayHelperWithSizeForSorting
                                     {
-                                        ID = mainPipeId,
+                                        ID = branchPipeId,
                                         Description = string.Format(_diameterFormat,
                                             pipeSize.DiameterMillimetres,
                                             pipeSize.DiameterInches),
@@ -696,6 +696,10 @@ namespace MiraDor.ViewModels
 
                                 MoreThanOneBranchPipeSize = true;
                             }
+
+                            // The one main size is the chosen one; this queues the branch lookup
+                            // for it.
+                            SelectedMainPipeSize = AvailableMainPipeSizes[0];
                         }
 
                         // Continue is allowed only when no picker is left for the user to fill.

@@ -67,8 +67,8 @@ namespace MiraDor.ViewModels
                 { 
                     // Matching is a case-insensitive substring test using the current culture,
                     // with only the search terms trimmed; whitespace-only input shows the complete
-                    // list.
-                    ModelsList = _completeList.Where(t => t.Description
+                    // list. Terms typed before LoadData has the list are applied by LoadData.
+                    ModelsList = _completeList?.Where(t => t.Description
 					    .ToLower(CultureInfo.CurrentCulture)
 					    .Contains(_searchTerms.ToLower(CultureInfo.CurrentCulture).Trim())).ToList();
                 }

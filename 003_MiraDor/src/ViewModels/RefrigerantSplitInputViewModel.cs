@@ -243,8 +243,12 @@ namespace MiraDor.ViewModels
                     BranchErrorMessageVisible = true;
                     return;
                 }
-                _canContinueBranch = true;
-                BranchErrorMessageVisible = false;
+                // An empty or non-numeric branch field keeps its own state and message.
+                if (!HasBranchPipe || double.TryParse(BranchPipeLength, out branchLength))
+                {
+                    _canContinueBranch = true;
+                    BranchErrorMessageVisible = false;
+                }
                 CanContinue = _canContinueMain && _canContinueBranch;
             }
         }
@@ -426,8 +430,9 @@ namespace MiraDor.ViewModels
                 if (contents != null && contents.Count > 0)
                 {
                     // First throws if a content code is missing. The catch below then stops the
-                    // rest of the loading. The three messages read with FirstOrDefault stay null
-                    // when their code is absent.
+                    // rest of the loading. The two length limit messages read with FirstOrDefault
+                    // stay null when their code is absent; the branch message, used as a format,
+                    // stays empty.
                     HeaderText = contents.First(f => f.Code == "RefrigerantSplitInputPage-HeaderText").Description;
                     InputPipeLengthText = contents.First(f => f.Code == "RefrigerantSplitInputPage-InputPipeLengthText").Description;
                     _singlePipeTotalLength = contents.First(f => f.Code == "RefrigerantSplitInputPage-SinglePipeTotalLength").Description;
@@ -440,7 +445,7 @@ namespace MiraDor.ViewModels
                     _errorMessageNotANumber = contents.First(f => f.Code == "RefrigerantSplitInputPage-ErrorMessageNotANumber").Description;
                     _errorMessageMaximumExceeded = contents.First(f => f.Code == "RefrigerantSplitInputPage-ErrorMessageMaximumExceeded").Description;
                     _errorNoLengths = contents.First(f => f.Code == "RefrigerantSplitInputPage-ErrorNoLengths").Description;
-                    _errorMessageBranchPipe = contents.FirstOrDefault(f => f.Code == "RefrigerantSplitInputPage-ErrorMessageBranchPipe")?.Description;
+                    _errorMessageBranchPipe = contents.FirstOrDefault(f => f.Code == "RefrigerantSplitInputPage-ErrorMessageBranchPipe")?.Description ?? string.Empty;
                     _errorMessageFDC250VSAPipeLengthLimitation = contents.FirstOrDefault(f => f.Code == "RefrigerantSplitInputPage-FDC250VSAPipeLengthLimitation")?.Description;
                     _errorMessageFDC200VSAPipeLengthLimitation = contents.FirstOrDefault(f => f.Code == "RefrigerantSplitInputPage-FDC200VSAPipeLengthLimitation")?.Description;
                 }

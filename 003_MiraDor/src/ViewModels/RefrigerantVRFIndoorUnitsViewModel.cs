@@ -226,15 +226,14 @@ namespace MiraDor.ViewModels
                     continue;
 
                 int x;
-                // Only whole numbers are accepted; "2.5" or "two" stops validation at the first
-                // bad row with CanContinue still false.
-                if (!int.TryParse(size.Length, out x))
+                // Only whole numbers of zero or more are accepted; "2.5", "two" or "-1" stops
+                // validation at the first bad row with CanContinue still false.
+                if (!int.TryParse(size.Length, out x) || x < 0)
                 {
                     MainErrorMessageVisible = true;
                     MainErrorMessage = _errorNotANumber;
                     return;
                 }
-                // Negative counts parse and reduce the total, e.g. 3 and -1 give 2.
                 totalIndoors += x;
             }
 

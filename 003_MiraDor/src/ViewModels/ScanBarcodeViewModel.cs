@@ -38,7 +38,7 @@ namespace MiraDor.ViewModels
             try
             {
                 // SERVICECODE:HRC0543 SERIALNO.:BTA8DY161-8
-                var upper = barcodeResult.Replace(" ", string.Empty).Replace("\r", string.Empty);
+                var upper = barcodeResult.Replace(" ", string.Empty).Replace("\r", string.Empty).ToUpperInvariant();
                 // A missing marker gives -1 and makes Substring throw, which drops through to the
                 // fallback parse.
                 var indexStart = upper.IndexOf("SERVICECODE:", StringComparison.Ordinal);

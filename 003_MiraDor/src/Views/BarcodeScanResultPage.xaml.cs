@@ -16,7 +16,6 @@ namespace MiraDor.Views
 
 			App.Locator.BarcodeScanResult.ServiceCode = barcodeResult[0];
 			App.Locator.BarcodeScanResult.BarcodeScanResult = barcodeResult[1];
-			App.Locator.BarcodeScanResult.DisplayAlertHandler += BarcodeScanResult_DisplayAlertHandler1;
 
             BindingContext = App.Locator.BarcodeScanResult;
         }
@@ -29,9 +28,18 @@ namespace MiraDor.Views
             DisplayAlert("", e, "OK");
         }
 
+        /// <summary>
+        /// The shared view model's alerts reach this page only while it is on screen.
+        /// </summary>
         protected override async void OnAppearing()
         {
+            App.Locator.BarcodeScanResult.DisplayAlertHandler += BarcodeScanResult_DisplayAlertHandler1;
             await App.Locator.BarcodeScanResult.LoadData();
+        }
+
+        protected override void OnDisappearing()
+        {
+            App.Locator.BarcodeScanResult.DisplayAlertHandler -= BarcodeScanResult_DisplayAlertHandler1;
         }
     }
 }

@@ -246,9 +246,20 @@ namespace MiraDor.Portable.Views
                 }
 
 	            // All data travels in the query string, so the body is null. The relative "?..."
-	            // resolves against BaseAddress.
-	            var response = await httpClient.PostAsync(uri, null);
-                if (response.IsSuccessStatusCode)
+	            // resolves against BaseAddress. A server that cannot be reached or does not answer
+	            // counts as a failed send.
+	            HttpResponseMessage response = null;
+	            try
+	            {
+	                response = await httpClient.PostAsync(uri, null);
+	            }
+	            catch (HttpRequestException)
+	            {
+	            }
+	            catch (OperationCanceledException)
+	            {
+	            }
+                if (response != null && response.IsSuccessStatusCode)
 	            {
 	                var data = await response.Content.ReadAsStringAsync();
 	                // Only a body that parses as a boolean can count as success. Any other text

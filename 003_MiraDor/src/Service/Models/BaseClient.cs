@@ -7,13 +7,13 @@ namespace MiraDor.Service.Models
         bool _hasErrors = false;
         public bool HasErrors { get => _hasErrors; set
             {
-                _hasErrors = true;
+                _hasErrors = value;
             } }
 
         private bool _noconnection = false;
         public bool HasNoConnection { get => _noconnection; set
             {
-                _noconnection = true;
+                _noconnection = value;
             } }
     }
 }
