@@ -92,13 +92,10 @@ namespace MiraDor.Tests
         [Fact]
         public void TwinMainSizeWithTwoBranchSizesOffersTheBranchChoice()
         {
-            var seed = File.ReadAllText(_server.DataFile);
-            var data = JsonNode.Parse(seed);
-            data["records"]["ModelPipeCharges"].AsArray().Add(JsonNode.Parse("{\"ID\": 5, \"ModelID\": 2, " +
+            var seed = _server.Edit(data => data["records"]["ModelPipeCharges"].AsArray().Add(JsonNode.Parse("{\"ID\": 5, \"ModelID\": 2, " +
                 "\"SystemTypeID\": 2, \"MainPipeSizeID\": 2, \"BranchPipeSizeID\": 2, \"AdditionalChargeBranchPipePerMetre\": 54, " +
                 "\"FactoryChargeKg\": 2.9, \"FactoryChargePipeLength\": 30, \"MaxPipeLength\": 50, " +
-                "\"AdditionalChargeMainPipePerMetre\": 54, \"IsActive\": true}"));
-            File.WriteAllText(_server.DataFile, data.ToJsonString());
+                "\"AdditionalChargeMainPipePerMetre\": 54, \"IsActive\": true}")));
             try
             {
                 using (var phone = _server.StartFresh())
@@ -130,19 +127,18 @@ namespace MiraDor.Tests
         [Fact]
         public void ConfirmationAndInputCopeWithChargeRowsBeyondTheSeed()
         {
-            var seed = File.ReadAllText(_server.DataFile);
-            var data = JsonNode.Parse(seed);
-            var records = data["records"];
-            var charges = records["ModelPipeCharges"].AsArray();
-            charges[0]["FactoryChargePipeLength"] = null;
-            charges[3]["MainPipeSizeID"] = 2;
-            charges[3]["BranchPipeSizeID"] = 2;
-            charges.Add(JsonNode.Parse("{\"ID\": 6, \"ModelID\": 1, \"SystemTypeID\": 1, \"MainPipeSizeID\": 2, " +
-                "\"BranchPipeSizeID\": null, \"AdditionalChargeBranchPipePerMetre\": null, \"FactoryChargeKg\": 1.5, " +
-                "\"FactoryChargePipeLength\": 15, \"MaxPipeLength\": 30, \"AdditionalChargeMainPipePerMetre\": 40, \"IsActive\": true}"));
-            var blocks = records["ContentBlocks"].AsArray();
-            blocks.Remove(blocks.First(b => (string)b["Code"] == "RefrigerantSplitInputPage-ErrorMessageBranchPipe"));
-            File.WriteAllText(_server.DataFile, data.ToJsonString());
+            var seed = _server.Edit(data =>
+            {
+                var charges = data["records"]["ModelPipeCharges"].AsArray();
+                charges[0]["FactoryChargePipeLength"] = null;
+                charges[3]["MainPipeSizeID"] = 2;
+                charges[3]["BranchPipeSizeID"] = 2;
+                charges.Add(JsonNode.Parse("{\"ID\": 6, \"ModelID\": 1, \"SystemTypeID\": 1, \"MainPipeSizeID\": 2, " +
+                    "\"BranchPipeSizeID\": null, \"AdditionalChargeBranchPipePerMetre\": null, \"FactoryChargeKg\": 1.5, " +
+                    "\"FactoryChargePipeLength\": 15, \"MaxPipeLength\": 30, \"AdditionalChargeMainPipePerMetre\": 40, \"IsActive\": true}"));
+                var blocks = data["records"]["ContentBlocks"].AsArray();
+                blocks.Remove(blocks.First(b => (string)b["Code"] == "RefrigerantSplitInputPage-ErrorMessageBranchPipe"));
+            });
             try
             {
                 using (var phone = _server.StartFresh())

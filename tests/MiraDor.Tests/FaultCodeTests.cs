@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using Xunit;
 
 namespace MiraDor.Tests
@@ -94,11 +93,11 @@ namespace MiraDor.Tests
         [Fact]
         public void SingleLedTypeOffersItsStatusesAtOnce()
         {
-            var seed = File.ReadAllText(_server.DataFile);
-            var data = JsonNode.Parse(seed);
-            var ledTypes = data["records"]["ModelTypeLEDTypes"].AsArray();
-            ledTypes.Remove(ledTypes.First(r => (int)r["ID"] == 6));
-            File.WriteAllText(_server.DataFile, data.ToJsonString());
+            var seed = _server.Edit(data =>
+            {
+                var ledTypes = data["records"]["ModelTypeLEDTypes"].AsArray();
+                ledTypes.Remove(ledTypes.First(r => (int)r["ID"] == 6));
+            });
             try
             {
                 using (var phone = _server.StartFresh())

@@ -58,23 +58,36 @@ namespace MiraDor.Tests
             return Phone.Start(copy);
         }
 
+        /// <summary>Changes the server's data; returns the data file's text as it was, to put back.</summary>
+        public string Edit(Action<JsonNode> change)
+        {
+            var old = File.ReadAllText(DataFile);
+            var data = JsonNode.Parse(old);
+            change(data);
+            File.WriteAllText(DataFile, data.ToJsonString());
+            return old;
+        }
+
         /// <summary>Changes one record on the server, stamped as modified now.</summary>
         public void Update(string entity, int id, string field, string value)
         {
-            var data = JsonNode.Parse(File.ReadAllText(DataFile));
-            var record = data["records"][entity].AsArray().First(r => (int)r["ID"] == id);
-            record[field] = value;
-            record["LastModified"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ");
-            File.WriteAllText(DataFile, data.ToJsonString());
+            Edit(data =>
+            {
+                var record = data["records"][entity].AsArray().First(r => (int)r["ID"] == id);
+                record[field] = value;
+                record["LastModified"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ");
+            });
         }
 
         /// <summary>Changes the API token the server accepts; returns the one it had.</summary>
         public string SetToken(string token)
         {
-            var data = JsonNode.Parse(File.ReadAllText(DataFile));
-            var old = (string)data["webApiToken"];
-            data["webApiToken"] = token;
-            File.WriteAllText(DataFile, data.ToJsonString());
+            string old = null;
+            Edit(data =>
+            {
+                old = (string)data["webApiToken"];
+                data["webApiToken"] = token;
+            });
             return old;
         }
 

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text.Json.Nodes;
 using MiraDor.Device;
 using Xunit;
 
@@ -229,9 +228,7 @@ namespace MiraDor.Tests
             using (var phone = _server.StartFresh())
             {
                 Assert.Equal(Terms, phone.Screen.Trim());
-                var data = JsonNode.Parse(File.ReadAllText(_server.DataFile));
-                data["apiPassword"] = "changed";
-                File.WriteAllText(_server.DataFile, data.ToJsonString());
+                _server.Edit(data => data["apiPassword"] = "changed");
                 Assert.Contains("TOAST Error : The sync request failed.", phone.Send("tap Accept"));
                 Assert.StartsWith("== SplashPage", phone.Screen);
             }
